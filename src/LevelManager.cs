@@ -9,6 +9,12 @@ public class LevelManager : MonoBehaviour
                   KeyNext = KeyCode.N,
                   KeyQuit = KeyCode.Escape;
 
+    // called by Unity as the level is loaded, before the aliens' Start
+    void Awake()
+    {
+        HugManager.Init();
+    }
+
     void Update()
     {
         // Falling below y = -10 counts as a fall and restarts the level.

@@ -21,6 +21,34 @@ public static class ResourceManager
         return (Material) Resources.Load(name, typeof (Material));
     }
 
+    /// <summary>Load the flying platform data of one object from the scene's text file.</summary>
+    public static Vector3[] LoadFlyingPlatformData(string sceneName, string name)
+    {
+        // each scene's file is read once
+        if (!loadedFlyingPlatformData.ContainsKey(sceneName))
+        {
+            var data = new Dictionary<string, Vector3[]>();
+            TextAsset textAsset = (TextAsset) Resources.Load(sceneName + FlyingPlatformDataSuffix, typeof (TextAsset));
+            if (textAsset)
+            {
+                // the format that SaveFlyingPlatformData writes, floats in the current culture
+                foreach (string line in textAsset.text.Split('\n'))
+                {
+                    string[] words = line.Split(' ');
+                    var points = new Vector3[(words.Length - 1)/3];
+                    for (int i = 0; i < points.Length; i++)
+                    {
+                        points[i] = new Vector3(float.Parse(words[3*i + 1]), float.Parse(words[3*i + 2]), float.Parse(words[3*i + 3]));
+                    }
+                    data[words[0]] = points;
+                }
+            }
+            loadedFlyingPlatformData[sceneName] = data;
+        }
+        Vector3[] referencePoints;
+        return loadedFlyingPlatformData[sceneName].TryGetValue(name, out referencePoints) ? referencePoints : new Vector3[0];
+    }
+
     /// <summary>Save flying platform data to a text file.</summary>
     public static void SaveFlyingPlatformData(string sceneName, Dictionary<string, Vector3[]> data)
     {
