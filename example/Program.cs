@@ -120,7 +120,7 @@ public static class Program
         player.SendMessage(message, new Collision(other, new Vector3(0, 1, 0)));
     }
 
-    public static string Status()
+    static string Status()
     {
         Transform player = Find("Player").transform, camera = Find("CameraRig").transform;
         return string.Join(" ", new[]
