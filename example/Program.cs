@@ -85,7 +85,7 @@ public static class Program
     static void Set(object script, string field, object value) =>
         script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, value);
 
-    static GameObject Find(string name) => Object.FindObjectsOfType<GameObject>().First(obj => obj.name == name);
+    public static GameObject Find(string name) => Object.FindObjectsOfType<GameObject>().First(obj => obj.name == name);
 
     // "[N] [KeyCode ...]", "touch NAME", "leave NAME" or "menu PATH"
     static void Play(string line)

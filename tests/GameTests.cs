@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,7 +21,7 @@ public class GameTests
 
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, $"{expected} != {actual}");
 
-    static GameObject Find(string name) => Object.FindObjectsOfType<GameObject>().First(obj => obj.name == name);
+    static GameObject Find(string name) => Program.Find(name);
 
     static string Scene => SceneManager.GetActiveScene().name;
 
