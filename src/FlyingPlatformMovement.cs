@@ -71,8 +71,8 @@ public class FlyingPlatformMovement : MonoBehaviour
         // get platform velocity from its distance to the next target
         Vector3 difference = goal - referencePoints[goToIndex];
         // Unit direction times speed. Two consecutive equal waypoints give a zero magnitude, and
-        // the division then produces NaN.
-        rigidbody.velocity = difference/difference.magnitude*speedConstant;
+        // the platform then stays still until the next frame.
+        rigidbody.velocity = difference.magnitude > 0 ? difference/difference.magnitude*speedConstant : Vector3.zero;
 
         // calculate arrival time
         arrivalTime += difference.magnitude/speedConstant;

@@ -30,11 +30,12 @@ public class GameTests
     {
         ResourceManager.SaveFlyingPlatformData("Route", new Dictionary<string, Vector3[]>
         {
-            ["Ufo"] = new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(1, 0, 1) }
+            ["Ufo"] = new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(1, 0, 1) },
+            ["Pad"] = new[] { Vector3.zero, Vector3.zero, new Vector3(1, 0, 0) }
         });
         Engine.AddScene("Route", () =>
         {
-            foreach (string name in new[] { "Ufo", "Rock" })
+            foreach (string name in new[] { "Ufo", "Rock", "Pad" })
             {
                 var obj = new GameObject(name);
                 obj.transform.position = new Vector3(5, 0, 5);
@@ -44,15 +45,20 @@ public class GameTests
         });
         Engine.Open("Route");
         var path = new List<Vector3>();
+        var pad = new List<Vector3>();
         for (int i = 0; i < 13; i++)
         {
             Engine.Step(0.3f);
             path.Add(Find("Ufo").transform.position);
+            pad.Add(Find("Pad").transform.position);
         }
         Near(new Vector3(0.3f, 0, 0), path[0]);
         Near(new Vector3(1.2f, 0, 0), path[3]);
         Near(new Vector3(1, 0, 0.3f), path[4]);
         Near(new Vector3(0.3f, 0, 0), path[12]);
+        // a repeated waypoint holds the platform still for a frame, at the start and on each loop
+        Near(Vector3.zero, pad[0]);
+        Near(new Vector3(0.3f, 0, 0), pad[8]);
         Near(new Vector3(5, 0, 5), Find("Rock").transform.position);
         Assert.False(Find("Rock").GetComponent<FlyingPlatformMovement>().enabled);
     }
