@@ -203,8 +203,6 @@ public class Player : MonoBehaviour
         // Atan2(x, z) gives the yaw from +z toward +x. This is converted to degrees for Euler,
         // with a fixed downward pitch of 2 degrees.
         float angle = (float) Math.Atan2(movementDirection[0], movementDirection[2]);
-        var tmpAngle = new Vector3(2, (float) (angle*180/Math.PI), 0);
-
-        cameraTransform.rotation = Quaternion.Euler(tmpAngle);
+        cameraTransform.rotation = Quaternion.Euler(new Vector3(2, (float) (angle*180/Math.PI), 0));
     }
 }
