@@ -20,7 +20,7 @@ public static class PreprocessMazePosition
                 transform.Find("Platform-" + i).transform.Find("Body-0").transform.localScale = new Vector3(5.5f, 0.6f, 5.5f);
                 transform.Find("Platform-" + i).transform.Find("Body-1").transform.localScale = new Vector3(2, 2, 2);
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }
@@ -35,7 +35,7 @@ public static class PreprocessMazePosition
                 transform.Find("Alien-" + i).transform.Find("Body-0").transform.localScale = new Vector3(5.5f, 0.6f, 5.5f);
                 transform.Find("Alien-" + i).transform.Find("Body-1").transform.localScale = new Vector3(2, 2, 2);
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }
